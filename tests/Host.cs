@@ -1,15 +1,27 @@
 using System;
 using System.IO;
+using System.Net;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-/// <summary>Plays the host's part for the tests, through the example's scenes.</summary>
+/// <summary>
+/// Plays the host's part for the tests, through the example's scenes, with the card server
+/// stand-in, which is also the web proxy, on this machine.
+/// </summary>
 static class Host
 {
-    static Host() => Scenes.Register();
+    public const string Server = "http://127.0.0.1:8090";
+
+    static Host()
+    {
+        Scenes.Register();
+        CardServer.Start(Server);
+    }
+
+    public static void UseProxy(string proxy) => WebRequest.DefaultWebProxy = new WebProxy(proxy);
 
     public static GameObject Obj(string name) => Scenes.Objects[name];
 
