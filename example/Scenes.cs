@@ -58,13 +58,11 @@ public static class Scenes
         code.btnstart = Obj("btnstart", code.pnlStart);
         code.txtStart = Add<Text>("txtStart", code.btnstart);
         code.txtLoadingScene = Obj("txtLoadingScene", code.pnlStart, false);
-        code.sldProgress = Add<Slider>("sldProgress", code.pnlLoad);
     }
 
     /// <summary>
-    /// One ride: the tutorial, then the player travels to the location, where the card's message
-    /// shows and the player falls into the cart. The cart follows the ride path past the trigger
-    /// zones; on the beach the player gets off and the VR mode ends. ExitLevel is the exit button.
+    /// The tutorial; the trip to the location, whose menu shows the card and where the player falls
+    /// into the cart; the cart's path past the trigger zones to the beach. ExitLevel is an exit button.
     /// </summary>
     static void BuildRide()
     {

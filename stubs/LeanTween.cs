@@ -78,10 +78,7 @@ public class LeanTween : MonoBehaviour
     }
 }
 
-/// <summary>
-/// A Catmull-Rom path through pts[1]..pts[n-2]; the first and last entries only steer it. It is
-/// kept as a line of short pieces, which give its length and the point at a share of it.
-/// </summary>
+/// <summary>A Catmull-Rom path through pts[1]..pts[n-2], kept as a line of short pieces.</summary>
 public class LTSpline
 {
     const int PiecesPerSegment = 4;

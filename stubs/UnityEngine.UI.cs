@@ -16,10 +16,7 @@ namespace UnityEngine.SceneManagement
 
 namespace UnityEngine.UI
 {
-    public class Text : Component
-    {
-        public string text;
-    }
+    public class Text : Component { public string text; }
 
     public class InputField : Component
     {

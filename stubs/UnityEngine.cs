@@ -195,7 +195,6 @@ public class GameObject : Object
     }
 }
 
-[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
 public class RequireComponent : Attribute
 {
     public readonly Type type;
@@ -268,19 +267,13 @@ public struct Vector3
     public static Vector3 operator +(Vector3 a, Vector3 b) => new(a.x + b.x, a.y + b.y, a.z + b.z);
     public static Vector3 operator -(Vector3 a, Vector3 b) => new(a.x - b.x, a.y - b.y, a.z - b.z);
     public static Vector3 operator *(Vector3 a, float d) => new(a.x * d, a.y * d, a.z * d);
-    public static float Distance(Vector3 a, Vector3 b) => MathF.Sqrt((a.x - b.x) * (a.x - b.x) + (a.y - b.y) * (a.y - b.y) + (a.z - b.z) * (a.z - b.z));
+    public static float Distance(Vector3 a, Vector3 b) => MathF.Sqrt((a - b).x * (a - b).x + (a - b).y * (a - b).y + (a - b).z * (a - b).z);
     public override string ToString() => string.Format(CultureInfo.InvariantCulture, "({0:F2}, {1:F2}, {2:F2})", x, y, z);
 }
 
-public struct Quaternion
-{
-    public Vector3 eulerAngles;
-}
+public struct Quaternion { public Vector3 eulerAngles; }
 
-public struct Color
-{
-    public float r, g, b, a;
-}
+public struct Color { public float r, g, b, a; }
 
 public struct Rect
 {
@@ -288,10 +281,7 @@ public struct Rect
     public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
 }
 
-public static class Mathf
-{
-    public static float Sin(float f) => MathF.Sin(f);
-}
+public static class Mathf { public static float Sin(float f) => MathF.Sin(f); }
 
 public static class Time
 {
@@ -299,15 +289,9 @@ public static class Time
     public static float time => Engine.frame / 60f;
 }
 
-public static class Debug
-{
-    public static void Log(object message) => Console.WriteLine(message);
-}
+public static class Debug { public static void Log(object message) => Console.WriteLine(message); }
 
-public static class Gizmos
-{
-    public static void DrawLine(Vector3 from, Vector3 to) => Debug.Log("Gizmo line " + from + " -> " + to);
-}
+public static class Gizmos { public static void DrawLine(Vector3 from, Vector3 to) => Debug.Log("Gizmo line " + from + " -> " + to); }
 
 public class Collider : Component { }
 
@@ -317,25 +301,13 @@ public class Animator : Component
     public void SetTrigger(string name) => Debug.Log(this.name + " animation trigger " + name);
 }
 
-public class Material
-{
-    public Color color;
-}
+public class Material { public Color color; }
 
-public class MeshRenderer : Component
-{
-    public Material sharedMaterial;
-}
+public class MeshRenderer : Component { public Material sharedMaterial; }
 
-public class TextMesh : Component
-{
-    public string text;
-}
+public class TextMesh : Component { public string text; }
 
-public class Texture2D : Object
-{
-    public int width, height;
-}
+public class Texture2D : Object { public int width, height; }
 
 public class Sprite : Object
 {
@@ -344,15 +316,9 @@ public class Sprite : Object
     public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new() { texture = texture };
 }
 
-public class SpriteRenderer : Component
-{
-    public Sprite sprite;
-}
+public class SpriteRenderer : Component { public Sprite sprite; }
 
-public class TextAsset : Object
-{
-    public string text;
-}
+public class TextAsset : Object { public string text; }
 
 public enum SystemLanguage { Dutch, English, German, Unknown }
 

@@ -71,7 +71,7 @@ public class CodeScreenTests
         OpenCodeScreen("en-US", "vco123");
         Obj("Canvas").SendMessage("btnStartClick");
         Obj("Canvas").SendMessage("ActivateScene");
-        Assert.False(Obj("pnlStart").activeSelf);
+        Assert.False(Shown("pnlStart"));
         Assert.Contains("Scene loaded: Ride", Log(() => Engine.RunFrames(1)));
     }
 

@@ -25,6 +25,8 @@ static class Host
 
     public static GameObject Obj(string name) => Scenes.Objects[name];
 
+    public static bool Shown(string name) => Scenes.Objects.TryGetValue(name, out var obj) && obj.activeSelf;
+
     public static void Open(string scene)
     {
         SceneManager.LoadScene(scene);
