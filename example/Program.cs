@@ -11,8 +11,6 @@ using static Scenes;
 /// </summary>
 public static class Program
 {
-    static readonly HashSet<string> entered = new();
-
     public static void Main(string[] args)
     {
         Register();
@@ -112,7 +110,7 @@ public static class Program
     /// <summary>Runs frames until done; the cart enters each trigger zone that it reaches.</summary>
     static void RunUntil(Func<bool> done)
     {
-        entered.Clear();
+        var entered = new HashSet<string>();
         for (int frame = 0; frame < 5000 && !done(); frame++)
         {
             Engine.RunFrames(1);

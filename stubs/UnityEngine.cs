@@ -89,7 +89,6 @@ public static class Engine
 
     internal static void Enable(GameObject root)
     {
-        if (building) return;
         foreach (var b in root.transform.Tree().SelectMany(t => t.gameObject.components).OfType<Behaviour>().ToList())
             if (b.gameObject.Active) Wake(b);
     }
