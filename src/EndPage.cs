@@ -23,6 +23,7 @@ public class EndPage : MonoBehaviour
     /// </summary>
     IEnumerator OpenFacebookPage()
     {
+        leftApp = false;
         Application.OpenURL("fb://page/100000000000001");
         yield return new WaitForSeconds(1);
         if (leftApp)

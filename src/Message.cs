@@ -27,6 +27,7 @@ public class Message : MonoBehaviour {
 		WWW www = new WWW(url);
 		yield return www;
 		Texture2D texture = www.texture;
+		www.Dispose();
 
 		photoRenderer.sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f,0.5f));
 	}

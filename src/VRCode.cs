@@ -147,6 +147,10 @@ public class VRCode : MonoBehaviour {
 		yield return w;
 		if (!string.IsNullOrEmpty(w.error)) {
 			print(w.error);
+			objError.SetActive(true);
+			txtError.text = "Oeps er ging iets mis.";
+			objtxtLoad.SetActive(false);
+			btnActivate.SetActive(true);
 		}
 		else {
 			ParseJsonData(w.text);

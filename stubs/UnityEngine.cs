@@ -392,7 +392,7 @@ public class WWWForm
 }
 
 /// <summary>Fetches at once, so a coroutine that yields it goes on at the next frame.</summary>
-public class WWW
+public class WWW : IDisposable
 {
     static readonly HttpClient client = new();
     readonly byte[] bytes = Array.Empty<byte>();
@@ -424,4 +424,6 @@ public class WWW
             return new Texture2D { width = image.Width, height = image.Height };
         }
     }
+
+    public void Dispose() { }
 }

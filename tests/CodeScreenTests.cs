@@ -1,4 +1,5 @@
 using System.Globalization;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 using static Host;
@@ -53,9 +54,11 @@ public class CodeScreenTests
     [InlineData("de-DE", "vco999", Server, "Dieser Code ist unbekannt.")]
     [InlineData("en-US", "abc123", Server, "This code is not valid.")]
     [InlineData("en-US", "vco123", "http://127.0.0.1:9", "Zorg dat je een internet verbinding hebt.")]
-    public void ActivationErrorsShowTheirTextAndKeepTheActivateButton(string language, string typed, string proxy, string error)
+    [InlineData("en-US", "vco123", Server, "Oeps er ging iets mis.", "http://127.0.0.1:9/vrcard")]
+    public void ActivationErrorsShowTheirTextAndKeepTheActivateButton(string language, string typed, string proxy, string error, string serverUrl = Server + "/vrcard")
     {
         var code = OpenCodeScreen(language);
+        typeof(VRCode).GetField("strURL", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(code, serverUrl);
         UseProxy(proxy);
         Activate(typed);
         Assert.True(code.objError.activeSelf);

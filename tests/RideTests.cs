@@ -168,6 +168,7 @@ public class RideTests
         Open("End");
         var log = Log(() =>
         {
+            Obj("EndPage").SendMessage("OnApplicationPause", false);
             Obj("EndPage").SendMessage("OpenFacebook");
             Engine.RunFrames(61);
         });
