@@ -13,8 +13,8 @@ public class Fall : MonoBehaviour
 
         // Move and rotate both take 2 seconds. Only the move's completion reparents the player and
         // swaps the objects.
-        LeanTween.move(Player.gameObject, CameraHolder.position, 2).setOnComplete(FellToCart);
-        LeanTween.rotate(Player.gameObject, CameraHolder.rotation.eulerAngles, 2);
+        LeanTween.move(Player.gameObject, CameraHolder.position, duration).setOnComplete(FellToCart);
+        LeanTween.rotate(Player.gameObject, CameraHolder.rotation.eulerAngles, duration);
 
     }
 
