@@ -14,10 +14,10 @@ public class FloatingBalloon : MonoBehaviour
     void Update()
     {
         Vector3 posSum = transform.position;
-        float randomZ = Mathf.Sin(Time.time) * floatAmp;
+        float bobSpeed = Mathf.Sin(Time.time) * floatAmp;
         // Vertical speed is 0.1·speed + sin(time)·floatAmp. With the defaults that is 0.5 ± 3
         // units/s, so the balloon bobs, dipping at times, while drifting up.
-        posSum.y = posSum.y + Time.deltaTime * ((0.1f * speed) + randomZ);
+        posSum.y = posSum.y + Time.deltaTime * ((0.1f * speed) + bobSpeed);
         transform.position = posSum;
     }
 }
