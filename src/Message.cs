@@ -15,8 +15,8 @@ public class Message : MonoBehaviour {
 	void OnEnable () {
 		var json = JSON.Parse (PlayerPrefs.GetString ("data"));
 		if(json!=null){
-			message.text = Wrap((string)json["details"]["message"],30);	
-			StartCoroutine(DownloadPhoto((string)json["details"]["photo-1"]));
+			message.text = Wrap(json["details"]["message"],30);	
+			StartCoroutine(DownloadPhoto(json["details"]["photo-1"]));
 		}
 	}
 
